@@ -1536,7 +1536,7 @@ public class MainGame : SceneBehaviour, IBoardEventListener
         {
             string parameter = string.Format("Level {0}", GamePrefs.LoseLevel);
 
-            if (result == VideoResult.Finish)
+            if (result == VideoResult.Finished)
             {
                 Singleton<Manager>.Instance.LogEvent(Constants.VideoAds, parameter, Constants.WatchVideo, 1);
                 GamePrefs.VideoPopup = false;

@@ -237,6 +237,7 @@ public class Menu : SceneBehaviour
 
 		if (GUILayout.Button("Average Score"))
 		{
+			Manager.Instance.ShowMessage(string.Format("Average Score: {0}", GamePrefs.AverageScore));
 		}
 	} // DoGUI
 } // Menu

@@ -95,7 +95,7 @@ public class NumberMesh : MeshBehaviour
         var uvs = new Vector2[count * 4];
 
         float left, bottom, right, top;
-        _pivot.GetVertices(width, maxHeight, out left, out bottom, out right, out top);
+        _pivot.GetVertices(width, maxHeight, out left, out top, out right, out bottom);
 
         int v = 0;
         int t = 0;

@@ -1,0 +1,17 @@
+// The start: builds the game's two scenes, loads Menu and runs the engine stand-in's loop on the
+// commands typed on standard input. --installed PACKAGE (repeatable) names an app on the device.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        for (int i = 0; i + 1 < args.Length; i++)
+            if (args[i] == "--installed") Engine.InstalledPackages.Add(args[++i]);
+
+        Scenes.Register();
+        Engine.LoadScene(Constants.Menu);
+        Engine.RunAll(Console.In);
+    }
+}

@@ -1,0 +1,6 @@
+public enum ComponentType
+{
+    X,
+    Y,
+    Z,
+}
