@@ -68,6 +68,36 @@ public abstract class Play : IDisposable
         return Find<MainGame>();
     }
 
+    /// <summary>
+    /// Starts MainGame on a saved board, given top row first ('.' empty); rows not given are empty.
+    /// </summary>
+    protected MainGame LoadBoard(int score, params string[] rows)
+    {
+        int[,] cells = new int[9, 9];
+        for (int r = 0; r < 9; r++)
+            for (int c = 0; c < 9; c++)
+            {
+                int i = rows.Length - 1 - r;
+                char ch = (i >= 0 && c < rows[i].Length) ? rows[i][c] : '.';
+                cells[r, c] = ch == '.' ? -1 : ch - '0';
+            }
+        GamePrefs.GameData = new GameData { Level = GamePrefs.Level, Score = score, Cells = cells };
+        Engine.LoadScene(Constants.MainGame);
+        Run("wait 1.5");
+        return Find<MainGame>();
+    }
+
+    protected static string State(Cell cell) =>
+        ((Animator)cell.GetComponentInChildren<Animator>()).GetCurrentAnimatorStateInfo(0).IsName("normal") ? "normal" : StateName(cell);
+
+    private static string StateName(Cell cell)
+    {
+        Animator animator = cell.GetComponentInChildren<Animator>();
+        foreach (string state in new[] { "hint", "joke", "select", "select1", "explosion", "fall", "slide" })
+            if (animator.GetCurrentAnimatorStateInfo(0).IsName(state)) return state;
+        return "?";
+    }
+
     protected static Cell[,] Cells(MainGame game) => (Cell[,])Get(game, "_cells");
 
     /// <summary>

@@ -252,7 +252,6 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component copy = (Component)Activator.CreateInstance(c.GetType());
                 copy.gameObject = go;
-                copy.name = go.name;
                 if (c is Behaviour b) ((Behaviour)copy).isEnabled = b.isEnabled;
                 go.components.Add(copy);
                 map[c] = copy;
