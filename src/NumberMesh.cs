@@ -107,7 +107,7 @@ public class NumberMesh : MeshBehaviour
             var sprite = atlas.GetDigit(digits[i]);
 
             float u, vMin, uMax, vMax;
-            sprite.GetUVs(out u, out vMin, out uMax, out vMax);
+            sprite.GetUVs(out u, out vMax, out uMax, out vMin);
 
             var uv0 = new Vector2(u, vMax);
             var uv1 = new Vector2(u, vMin);

@@ -31,7 +31,8 @@ public abstract class Play : IDisposable
     public void Dispose()
     {
         Engine.Reset();
-        Directory.Delete(DataPath, true);
+        if (Directory.Exists(DataPath))
+            Directory.Delete(DataPath, true);
     }
 
     protected void Run(params string[] commands)
