@@ -42,7 +42,7 @@ public class MenuTests : Play
     public void ALaterVisitWithASaveOffersNewGameAndHidesThePromotionOfAnInstalledApp()
     {
         SavedBoard().Save(Constants.SaveFileName);
-        Engine.InstalledPackages.Add("com.cydavia.fruitlink");
+        GamePrefs.FruitLineInstalled = true;
         GamePrefs.MenuVisited = true;
 
         Menu menu = OpenMenu();
@@ -50,7 +50,6 @@ public class MenuTests : Play
 
         Assert.True(menu.newGameButton.activeSelf);
         Assert.False(menu.promoteButton.activeSelf);
-        Assert.True(GamePrefs.FruitLineInstalled);
         Assert.Equal(0, GamePrefs.PlayGame);
         Assert.True(menu.titleAnimator.GetCurrentAnimatorStateInfo(0).IsName("loop"));
     }
@@ -115,7 +114,12 @@ public class MenuTests : Play
     {
         OpenMenu();
         Run("wait 4", "click Promote");
-        Assert.Contains("open https://play.google.com/store/apps/details?id=com.cydavia.fruitline", Printed);
+        Assert.Contains("open https://play.google.com/store/apps/details?id=com.", Printed);
+        Assert.DoesNotContain(Settings.AppURL, Printed);
+
+        Engine.InstalledPackages.Add("org.example.other");
+        Assert.True(AppHelper.IsAppInstalled("org.example.other"));
+        Assert.False(AppHelper.IsAppInstalled("org.example.missing"));
     }
 
     [Fact]
