@@ -418,8 +418,22 @@ namespace UnityEngine
             if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
             string arg = parts.Length > 1 ? parts[1] : "";
             string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            float F(int i) => float.Parse(xy[i], CultureInfo.InvariantCulture);
-            switch (parts[0])
+            float F(int i) => i < xy.Length && float.TryParse(xy[i], NumberStyles.Float, CultureInfo.InvariantCulture, out float f)
+                ? f : throw new ArgumentException(parts[0] + " takes numbers: " + line);
+            try
+            {
+                return Command(parts[0], arg, F, line);
+            }
+            catch (ArgumentException e)
+            {
+                Print(e.Message);
+                return true;
+            }
+        }
+
+        private static bool Command(string name, string arg, Func<int, float> F, string line)
+        {
+            switch (name)
             {
                 case "wait": Wait(F(0)); break;
                 case "tap": Tap(F(0), F(1)); break;
