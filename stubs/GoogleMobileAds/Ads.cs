@@ -19,13 +19,10 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message;
     }
 
     public class Reward : EventArgs
     {
-        public string Type = "coins";
-        public double Amount = 1;
     }
 
     public class BannerView

@@ -66,9 +66,6 @@ namespace UnityEngine
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int Clamp(int value, int min, int max) => Math.Min(Math.Max(value, min), max);
-        public static float Clamp01(float value) => Math.Min(Math.Max(value, 0f), 1f);
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
     }
 
     public static class Random

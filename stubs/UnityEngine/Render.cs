@@ -90,7 +90,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public enum TextAnchor
@@ -102,7 +101,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public TextAnchor anchor = TextAnchor.MiddleCenter;
     }
 
     public class Canvas : Behaviour { }
