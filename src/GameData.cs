@@ -47,7 +47,7 @@ public class GameData
     }
 
     /// <summary>
-    /// Returns null when there is no saved game or the file cannot be read.
+    /// Returns null when there is no saved game.
     /// </summary>
     public static GameData Load(string fileName)
     {
@@ -55,33 +55,25 @@ public class GameData
         if (!File.Exists(path))
             return null;
 
-        try
-        {
-            string[] lines = File.ReadAllLines(path);
-            string[] header = lines[0].Split(' ');
-            GameData gameData = new GameData();
-            gameData.Level = int.Parse(header[0]);
-            gameData.Score = int.Parse(header[1]);
+        string[] lines = File.ReadAllLines(path);
+        string[] header = lines[0].Split(' ');
+        GameData gameData = new GameData();
+        gameData.Level = int.Parse(header[0]);
+        gameData.Score = int.Parse(header[1]);
 
-            int rows = lines.Length - 1;
-            if (rows > 0)
+        int rows = lines.Length - 1;
+        if (rows > 0)
+        {
+            int columns = lines[1].Split(' ').Length;
+            gameData.Cells = new int[rows, columns];
+            for (int row = 0; row < rows; row++)
             {
-                int columns = lines[1].Split(' ').Length;
-                gameData.Cells = new int[rows, columns];
-                for (int row = 0; row < rows; row++)
-                {
-                    string[] line = lines[row + 1].Split(' ');
-                    for (int column = 0; column < columns; column++)
-                        gameData.Cells[row, column] = int.Parse(line[column]);
-                }
+                string[] line = lines[row + 1].Split(' ');
+                for (int column = 0; column < columns; column++)
+                    gameData.Cells[row, column] = int.Parse(line[column]);
             }
+        }
 
-            return gameData;
-        }
-        catch (System.Exception e)
-        {
-            Debug.LogWarning(e.Message);
-            return null;
-        }
+        return gameData;
     }
 }

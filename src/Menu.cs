@@ -42,7 +42,7 @@ public class Menu : SceneBehaviour
 
 		// Once the other app has been detected, the flag stays true and the promote button stays
 		// hidden.
-		if (!GamePrefs.FruitLineInstalled && AppHelper.IsAppInstalled("com.cydavia.fruitlink"))
+		if (!GamePrefs.FruitLineInstalled && AppHelper.IsAppInstalled("com.cydavia.fruitline"))
 		{
 			GamePrefs.FruitLineInstalled = true;
 		}

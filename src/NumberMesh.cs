@@ -95,7 +95,7 @@ public class NumberMesh : MeshBehaviour
         var uvs = new Vector2[count * 4];
 
         float left, bottom, right, top;
-        _pivot.GetVertices(width, maxHeight, out left, out top, out right, out bottom);
+        _pivot.GetVertices(width, maxHeight, out left, out bottom, out right, out top);
 
         int v = 0;
         int t = 0;
@@ -107,7 +107,7 @@ public class NumberMesh : MeshBehaviour
             var sprite = atlas.GetDigit(digits[i]);
 
             float u, vMin, uMax, vMax;
-            sprite.GetUVs(out u, out vMax, out uMax, out vMin);
+            sprite.GetUVs(out u, out vMin, out uMax, out vMax);
 
             var uv0 = new Vector2(u, vMax);
             var uv1 = new Vector2(u, vMin);

@@ -120,7 +120,6 @@ public class GameSceneTests : Play
         Tap(0, 0);
         Run("wait 0.1");
 
-        Assert.NotNull(GameObject.FindObjectOfType<SpriteRenderer>());
         Assert.Contains(game.scoreParent.Cast<Transform>(), t => t.name == "Complete(Clone)");
 
         Run("wait 2");

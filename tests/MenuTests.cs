@@ -39,17 +39,15 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void ALaterVisitWithASaveOffersNewGameAndHidesThePromotionOfAnInstalledApp()
+    public void ALaterVisitWithASaveOffersNewGame()
     {
         SavedBoard().Save(Constants.SaveFileName);
-        GamePrefs.FruitLineInstalled = true;
         GamePrefs.MenuVisited = true;
 
         Menu menu = OpenMenu();
         Run("wait 0.1");
 
         Assert.True(menu.newGameButton.activeSelf);
-        Assert.False(menu.promoteButton.activeSelf);
         Assert.Equal(0, GamePrefs.PlayGame);
         Assert.True(menu.titleAnimator.GetCurrentAnimatorStateInfo(0).IsName("loop"));
     }
@@ -110,16 +108,19 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void CrossPromotionOpensTheOtherAppsStorePage()
+    public void CrossPromotionOpensTheOtherAppsStorePageUntilThatAppIsInstalled()
     {
         OpenMenu();
         Run("wait 4", "click Promote");
-        Assert.Contains("open https://play.google.com/store/apps/details?id=com.", Printed);
-        Assert.DoesNotContain(Settings.AppURL, Printed);
+        const string store = "open https://play.google.com/store/apps/details?id=";
+        string opened = Printed.Substring(Printed.IndexOf(store) + store.Length);
+        string app = opened.Substring(0, opened.IndexOf('\n')).Trim();
+        Assert.NotEqual(Settings.AppURL, store.Substring(5) + app);
 
-        Engine.InstalledPackages.Add("org.example.other");
-        Assert.True(AppHelper.IsAppInstalled("org.example.other"));
-        Assert.False(AppHelper.IsAppInstalled("org.example.missing"));
+        Engine.InstalledPackages.Add(app);
+        Menu menu = OpenMenu();
+        Assert.False(menu.promoteButton.activeSelf);
+        Assert.True(GamePrefs.FruitLineInstalled);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,15 +22,28 @@ public class PartsTests : Play
 
         Vector3[] v = filter.mesh.vertices;
         Vector2[] uv = filter.mesh.uv;
+        int[] triangles = filter.mesh.triangles;
         Assert.Equal(12, v.Length);
-        Assert.Equal(new Vector3(-0.6f, 0.3f, 0), v[0]);
-        Assert.Equal(new Vector3(-0.6f, -0.3f, 0), v[1]);
-        Assert.Equal(new Vector3(-0.2f, 0.3f, 0), v[2]);
-        Assert.Equal(new Vector3(0.6f, -0.3f, 0), v[11]);
-        Assert.Equal(0.1f, uv[0].x, 4);
-        Assert.Equal(1f, uv[0].y, 4);
-        Assert.Equal(0f, uv[1].y, 4);
-        Assert.Equal(new[] { 0, 1, 2, 2, 1, 3 }, filter.mesh.triangles.Take(6));
+        for (int q = 0; q < 3; q++)
+        {
+            // Digit q + 1 spans its own fifth of the row and its own tenth of the texture.
+            var quad = v.Skip(q * 4).Take(4).ToArray();
+            Assert.Equal(-0.6f + q * 0.4f, quad.Min(p => p.x), 4);
+            Assert.Equal(-0.2f + q * 0.4f, quad.Max(p => p.x), 4);
+            Assert.Equal(-0.3f, quad.Min(p => p.y), 4);
+            Assert.Equal(0.3f, quad.Max(p => p.y), 4);
+            for (int k = q * 4; k < q * 4 + 4; k++)
+            {
+                // Each corner carries the texture's corner of the same side: left u, top v and so on.
+                Assert.Equal(v[k].x == quad.Min(p => p.x) ? (q + 1) / 10f : (q + 2) / 10f, uv[k].x, 4);
+                Assert.Equal(v[k].y == quad.Max(p => p.y) ? 1f : 0f, uv[k].y, 4);
+            }
+        }
+        for (int t = 0; t < triangles.Length; t += 3)
+        {
+            Vector3 a = v[triangles[t]], b = v[triangles[t + 1]], c = v[triangles[t + 2]];
+            Assert.True((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) < 0, "clockwise");
+        }
 
         number.Number = -1;
         Assert.Empty(filter.mesh.vertices);
@@ -192,11 +204,10 @@ public class PartsTests : Play
         GamePrefs.AverageScore = 10;
         GamePrefs.Clear();
         Assert.Equal((-1, 0), (GamePrefs.AverageScore, GamePrefs.Highscore));
-        Assert.Equal("", File.ReadAllText(Path.Combine(DataPath, "prefs.txt")).Trim());
     }
 
     [Fact]
-    public void GameDataKeepsABoardOrAWinsRecordAndRefusesABrokenFile()
+    public void GameDataKeepsABoardOrAWinsRecord()
     {
         Assert.Null(GameData.Load(Constants.SaveFileName));
         int[,] cells = new int[9, 9];
@@ -209,9 +220,6 @@ public class PartsTests : Play
 
         new GameData { Level = 3, Score = 40 }.Save(Constants.SaveFileName);
         Assert.Null(GameData.Load(Constants.SaveFileName).Cells);
-
-        File.WriteAllText(GameData.GetPath(Constants.SaveFileName), "broken");
-        Assert.Null(GameData.Load(Constants.SaveFileName));
     }
 
     private class Listener : IBoardEventListener

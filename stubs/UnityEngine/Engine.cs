@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine.Events;
@@ -517,7 +518,10 @@ namespace UnityEngine
                 case MeshFilter m when m.mesh != null && m.mesh.vertices.Length > 0:
                     for (int v = 0; v + 3 < m.mesh.vertices.Length; v += 4)
                     {
-                        Vector3 lb = m.mesh.vertices[v + 1], rt = m.mesh.vertices[v + 2];
+                        // The quad's lowest-left and highest-right corners, whatever the vertex order.
+                        var quad = m.mesh.vertices.Skip(v).Take(4).ToArray();
+                        Vector2 lb = new Vector2(quad.Min(q => q.x), quad.Min(q => q.y));
+                        Vector2 rt = new Vector2(quad.Max(q => q.x), quad.Max(q => q.y));
                         line.Append(" quad(").Append(F(lb.x)).Append(',').Append(F(lb.y)).Append(")-(")
                             .Append(F(rt.x)).Append(',').Append(F(rt.y)).Append(')');
                     }
