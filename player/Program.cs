@@ -1,5 +1,6 @@
 // The start: builds the game's two scenes, loads Menu and runs the engine stand-in's loop on the
-// commands typed on standard input. --installed PACKAGE (repeatable) names an app on the device.
+// commands typed on standard input. --installed PACKAGE (repeatable) names an app on the device;
+// --skip-videos closes each rewarded video without its reward.
 using System;
 using UnityEngine;
 
@@ -7,8 +8,9 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        for (int i = 0; i + 1 < args.Length; i++)
-            if (args[i] == "--installed") Engine.InstalledPackages.Add(args[++i]);
+        for (int i = 0; i < args.Length; i++)
+            if (args[i] == "--installed" && i + 1 < args.Length) Engine.InstalledPackages.Add(args[++i]);
+            else if (args[i] == "--skip-videos") GoogleMobileAds.Api.RewardBasedVideoAd.SkipVideos = true;
 
         Scenes.Register();
         Engine.LoadScene(Constants.Menu);

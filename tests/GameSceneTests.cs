@@ -187,13 +187,7 @@ public class GameSceneTests : Play
     [Fact]
     public void ALossOffersTheVideoWhenAllowedAndAWatchedVideoReplaysTheLevel()
     {
-        GamePrefs.AdsEnabled = true;
-        GamePrefs.Level = GamePrefs.LastLevel = 4;
-        GamePrefs.LastLevelScore = 1800;
-        LoadBoard(1800, "0123.....");
-        Run("wait 3");
-
-        LosePopup lose = Find<LosePopup>();
+        LosePopup lose = LoseLevelFourWithTheVideoAllowed();
         Assert.NotNull(lose.VideoCallback);
         Assert.Equal(4, GamePrefs.LoseLevel);
         Assert.Equal(1, GamePrefs.Level);
@@ -204,6 +198,29 @@ public class GameSceneTests : Play
         Assert.True(GamePrefs.VideoWatched);
         Assert.Equal(4, GamePrefs.Level);
         Assert.Equal("1,800", Find<MainGame>().scoreText.text);
+    }
+
+    private LosePopup LoseLevelFourWithTheVideoAllowed()
+    {
+        GamePrefs.AdsEnabled = true;
+        GamePrefs.Level = GamePrefs.LastLevel = 4;
+        GamePrefs.LastLevelScore = 1800;
+        LoadBoard(1800, "0123.....");
+        Run("wait 3");
+        return Find<LosePopup>();
+    }
+
+    [Fact]
+    public void ASkippedVideoLeavesTheLosePopupWithoutItsVideoButton()
+    {
+        GoogleMobileAds.Api.RewardBasedVideoAd.SkipVideos = true;
+        LosePopup lose = LoseLevelFourWithTheVideoAllowed();
+        Run("click Video", "wait 1");
+
+        Assert.Same(lose, Find<LosePopup>());
+        Assert.Null(lose.VideoCallback);
+        Assert.Contains("Video Ads / Level 4 / Skip", Printed);
+        Assert.False(GamePrefs.VideoWatched);
     }
 
     [Fact]
@@ -224,8 +241,9 @@ public class GameSceneTests : Play
     public void PauseStopsTheBoardUntilResumed()
     {
         MainGame game = LoadBoard(0, "11.......", "00.......");
-        Run("click Pause", "wait 0.5");
-        Assert.NotNull(Find<PausePopup>());
+        Run("click Pause", "wait 0.5", "click Pause");
+        Assert.Contains("Pause is covered", Printed);
+        Assert.Single(game.canvas.transform.Cast<Transform>(), t => t.name == "PausePopup(Clone)");
         Tap(0, 0);
         Run("wait 1");
         Assert.Equal(4, Count(game));

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plug-in (not the plug-in): no network; a load ends half a
-// second later with OnAdLoaded, and what would be shown is printed.
+// second later with OnAdLoaded, and what would be shown is printed. A rewarded video rewards,
+// unless SkipVideos is set: then it closes without its reward.
 using System;
 using UnityEngine;
 
@@ -73,6 +74,7 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         internal static RewardBasedVideoAd instance;
+        public static bool SkipVideos;
         private bool _loaded;
         public static RewardBasedVideoAd Instance => instance ?? (instance = new RewardBasedVideoAd());
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -90,7 +92,7 @@ namespace GoogleMobileAds.Api
             Engine.Print("ad: rewarded video shown");
             Engine.After(0.5f, () =>
             {
-                OnAdRewarded?.Invoke(this, new Reward());
+                if (!SkipVideos) OnAdRewarded?.Invoke(this, new Reward());
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }

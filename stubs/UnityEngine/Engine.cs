@@ -65,6 +65,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             Timers.Clear();
             GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
+            GoogleMobileAds.Api.RewardBasedVideoAd.SkipVideos = false;
             pendingScene = null;
             Input.down = Input.held = Input.up = false;
             GUILayout.pressed = GUILayout.typed = null;
@@ -245,7 +246,12 @@ namespace UnityEngine
             go.active = source.active;
             go.transform.localPosition = source.transform.localPosition;
             go.transform.localScale = source.transform.localScale;
-            if (source.transform is RectTransform rect) ((RectTransform)go.transform).anchoredPosition = rect.anchoredPosition;
+            if (source.transform is RectTransform rect && go.transform is RectTransform to)
+            {
+                to.anchoredPosition = rect.anchoredPosition;
+                to.anchorMin = rect.anchorMin;
+                to.anchorMax = rect.anchorMax;
+            }
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (Component c in source.components)
@@ -374,6 +380,14 @@ namespace UnityEngine
             foreach (GameObject go in LiveObjects())
                 if (go.name == name && go.activeInHierarchy) target = go;
             if (target == null) { Print("no " + name + " on screen"); return; }
+            // A later sibling of the object or of one of its parents is drawn above it.
+            for (Transform t = target.transform; t.parent != null; t = t.parent)
+                for (int i = t.parent.children.IndexOf(t) + 1; i < t.parent.children.Count; i++)
+                    if (Covers(t.parent.children[i]))
+                    {
+                        Print(name + " is covered");
+                        return;
+                    }
             for (Transform t = target.transform; t != null; t = t.parent)
                 foreach (Component c in t.gameObject.components)
                     if (c is ICanvasRaycastFilter filter && !filter.IsRaycastLocationValid(Vector2.zero, Camera.main))
@@ -387,6 +401,20 @@ namespace UnityEngine
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
             Frame();
+        }
+
+        // An active Image stretched over its parent, such as a popup's backdrop, takes the clicks
+        // under it.
+        private static bool Covers(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            Image image = t.gameObject.GetComponent<Image>();
+            if (image != null && image.isEnabled && t is RectTransform r
+                && r.anchorMin.x == 0 && r.anchorMin.y == 0 && r.anchorMax.x == 1 && r.anchorMax.y == 1)
+                return true;
+            foreach (Transform child in t.children)
+                if (Covers(child)) return true;
+            return false;
         }
 
         private static void Send<T>(GameObject target, Action<T> send)

@@ -28,8 +28,7 @@ namespace UnityEngine
         {
             Vector2 pixelPivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0);
-            Vector3 center = new Vector3(size.x * 0.5f - pixelPivot.x / pixelsPerUnit, size.y * 0.5f - pixelPivot.y / pixelsPerUnit, 0);
-            return new Sprite { texture = texture, textureRect = rect, pivot = pixelPivot, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(center, size) };
+            return new Sprite { texture = texture, textureRect = rect, pivot = pixelPivot, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(size) };
         }
     }
 
@@ -68,7 +67,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class MeshRenderer : Renderer { }
