@@ -33,6 +33,7 @@ public class JumpAction : BaseAction
     {
         _transform = target.transform;
         _start = _isLocal ? _transform.localPosition : _transform.position;
+        _time = 0.0f;
     }
 
     public override void Reset()
@@ -91,14 +92,15 @@ public class JumpAction : BaseAction
             // The parabola 4h·f·(1−f) is 0 at f = 0 and f = 1 and equals _height at f = 0.5. For
             // example, with height 2 and f 0.5, the lift is 2·4·0.25 = 2.
             float y = _start.y + _delta.y * factor + _height * 4.0f * localFactor * (1.0f - localFactor);
+            float z = _start.z + _delta.z * factor;
 
             if (_isLocal)
             {
-                _transform.localPosition = new Vector3(x, y, 0.0f);
+                _transform.localPosition = new Vector3(x, y, z);
             }
             else
             {
-                _transform.position = new Vector3(x, y, 0.0f);
+                _transform.position = new Vector3(x, y, z);
             }
         }
 

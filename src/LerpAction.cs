@@ -14,12 +14,12 @@ public enum LerpDirection
 public static class LerpDirectionHelper
 {
     /// <summary>
-    /// Only ForwardLoop and PingPongLoop return true. Every other value, including BackwardLoop,
+    /// Only the loops, ForwardLoop, BackwardLoop and PingPongLoop, return true. Every other value
     /// counts as finite here.
     /// </summary>
     public static bool IsInfinite(this LerpDirection direction)
     {
-        return direction == LerpDirection.ForwardLoop || direction == LerpDirection.PingPongLoop;
+        return direction == LerpDirection.ForwardLoop || direction == LerpDirection.BackwardLoop || direction == LerpDirection.PingPongLoop;
     }
 }
 

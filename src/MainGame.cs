@@ -626,6 +626,7 @@ public class MainGame : SceneBehaviour, IBoardEventListener
 			{
 				SetInteractable(false);
 				OnStopJoke();
+				OnStopHint();
 				Invoke("OnBonus", BonusDelay);
 			}
 		}

@@ -206,9 +206,9 @@ public class Manager : Singleton<Manager>
 
 	private void SetShowBanner(bool isShow)
 	{
-		// With ads disabled or removed, both show and hide return early, and _isShowBanner is left
-		// unchanged.
-		if (!GamePrefs.AdsEnabled || GamePrefs.AdsRemoved)
+		// With ads disabled or removed, show returns early and _isShowBanner is left unchanged;
+		// hide still hides a banner shown before.
+		if (isShow && (!GamePrefs.AdsEnabled || GamePrefs.AdsRemoved))
 			return;
 
 		if (isShow)

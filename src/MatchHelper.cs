@@ -306,17 +306,18 @@ public class MatchHelper
 			}
 
 			// Try1 scans start cells in row order, so the finished grid is given one of four
-			// random orientations afterwards.
+			// random orientations afterwards. Quarter turns would swap the sides of a board that is
+			// not square, so such a board is only turned upside down or kept.
 			Try1(0);
 
 			if (_cells != null)
 			{
 				int r = UnityEngine.Random.Range(0, 4);
-				if (r == 0)
+				if (r == 0 && _rows == _columns)
 					_cells = ArrayHelper.RotateLeft(_cells);
 				else if (r == 1)
 					_cells = ArrayHelper.UpsideDown(_cells);
-				else if (r == 2)
+				else if (r == 2 && _rows == _columns)
 					_cells = ArrayHelper.RotateRight(_cells);
 			}
 		}
@@ -448,14 +449,14 @@ public class MatchHelper
 
 	private bool SetColors()
 	{
-		// These buffers are allocated once and reused by later Fill calls.
-		if (_tmpCells == null)
+		// These buffers are reused by later Fill calls of the same board size and color count.
+		if (_tmpCells == null || _tmpCells.GetLength(0) != _rows || _tmpCells.GetLength(1) != _columns)
 			_tmpCells = new int[_rows, _columns];
 
-		if (_isFilled == null)
+		if (_isFilled == null || _isFilled.Length != _totalColor)
 			_isFilled = new bool[_totalColor];
 
-		if (_colorIndices == null)
+		if (_colorIndices == null || _colorIndices.Length != _totalColor)
 			_colorIndices = ArrayHelper.GetIndices(_totalColor);
 
 		for (int i = 0; i < _rows; ++i)

@@ -58,10 +58,10 @@ public class SceneBehaviour : MonoBehaviour
                 }
             } 
         }
-        
-        // Checked after the button so the panel draws in the same frame it opens.
-        if (_showDebug)
+        else
         {
+            // Drawn from the frame after the one that opens it, so each event's layout pass sees
+            // the same controls as the event.
             GUILayout.BeginArea(
                     new Rect(10, 10, Screen.width, Screen.height));
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// Game rules and tuning. Rows equals Columns, because MatchHelper may rotate a board.
+/// Game rules and tuning.
 /// </summary>
 public static class Settings
 {

@@ -27,10 +27,16 @@ public class ActionTests : Play
         Assert.Equal(new Vector3(2, 2, 1), go.transform.localScale);
         Assert.Equal(1, calls);
 
-        JumpAction jump = JumpAction.Create(new Vector3(4, 0, 0), 2, 2, false, 1);
+        go.transform.position = new Vector3(5, 1, 1);
+        JumpAction jump = JumpAction.Create(new Vector3(4, 0, 2), 2, 2, false, 1);
         jump.Play(go);
         jump.Update(0.25f);
-        Assert.Equal(new Vector3(6, 3, 0), go.transform.position);
+        Assert.Equal(new Vector3(6, 3, 1.5f), go.transform.position);
+        jump.Update(1);
+        Assert.Equal(new Vector3(9, 1, 3), go.transform.position);
+        jump.Play(go);
+        jump.Update(0.25f);
+        Assert.Equal(new Vector3(10, 3, 3.5f), go.transform.position);
     }
 
     [Fact]
@@ -45,6 +51,7 @@ public class ActionTests : Play
             helper.Start = 0;
             helper.Play();
             values[direction] = new[] { helper.Update(0.25f), helper.Update(1.0f), helper.Update(1.0f), helper.IsFinished() ? 1f : 0f };
+            Assert.Equal(!helper.IsFinished(), direction.IsInfinite());
         }
         Assert.Equal(new[] { 2.5f, 10, 10, 1 }, values[LerpDirection.Forward]);
         Assert.Equal(new[] { 7.5f, 0, 0, 1 }, values[LerpDirection.Backward]);

@@ -151,6 +151,22 @@ public class GameSceneTests : Play
     }
 
     [Fact]
+    public void AHintSplitByTheLastRemovalIsNotCheckedOnceTheBonusHasTakenItsTiles()
+    {
+        MainGame game = LoadBoard(0, "33.......", "20.......", "10.......");
+        // With this seed the hint's random search finds the pair of 3s first.
+        UnityEngine.Random.InitState(5);
+        for (int i = 0; i < Settings.HintWrongCount; i++)
+            Tap(1, 0);
+        Run("wait 0.1");
+        Assert.Equal("hint", State(Cells(game)[2, 0]));
+
+        Tap(0, 1);
+        Run("wait " + (Settings.HintMaxDelayTime + 2));
+        Assert.NotNull(Find<LosePopup>());
+    }
+
+    [Fact]
     public void ClearingTheBoardGivesTheClearBonusWithTheJumpingMonstersAndWins()
     {
         MainGame game = LoadBoard(0, "00.......");
@@ -292,10 +308,13 @@ public class GameSceneTests : Play
         Run("wait 1");
         Assert.Contains("ad: banner shown", Printed);
 
+        GamePrefs.AdsRemoved = true;
+        int shown = Printed.Length;
         GamePrefs.AdsEnabled = false;
         GamePrefs.Level = Settings.AdsMinLevel;
         Run("tap 50 1870", "tap 50 1870", "gui Win");
         Assert.True(GamePrefs.AdsEnabled);
+        Assert.Contains("ad: banner hidden", Printed.Substring(shown));
     }
 
     [Fact]

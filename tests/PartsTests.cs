@@ -134,6 +134,19 @@ public class PartsTests : Play
         Assert.Equal(3, sizes.Count(s => s == 4));
         Assert.Null(helper.Fill(new[] { 20 }, 4));
 
+        helper.Construct(4, 6);
+        int filled = 0;
+        for (int i = 0; filled < 8 && i < 2000; i++)
+        {
+            cells = helper.Fill(new[] { 12 }, 5);
+            if (cells == null) continue;
+            filled++;
+            Assert.Equal((4, 6), (cells.GetLength(0), cells.GetLength(1)));
+            Assert.All(cells.Cast<int>(), t => Assert.InRange(t, 0, 4));
+            Assert.Equal(12, Groups(cells).Count(s => s == 2));
+        }
+        Assert.Equal(8, filled);
+
         int[,] grid = { { 1, 2, 3 }, { 4, 5, 6 } };
         Assert.Equal(new[,] { { 3, 6 }, { 2, 5 }, { 1, 4 } }, ArrayHelper.RotateLeft(grid));
         Assert.Equal(new[,] { { 4, 1 }, { 5, 2 }, { 6, 3 } }, ArrayHelper.RotateRight(grid));
