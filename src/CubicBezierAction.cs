@@ -44,6 +44,7 @@ public class CubicBezierAction : BaseAction
     {
         _transform = target.transform;
         _start = _isLocal ? _transform.localPosition : _transform.position;
+        _time = 0f;
 
         if (_isRelative)
         {
@@ -108,17 +109,17 @@ public class CubicBezierAction : BaseAction
             float b1 = 3 * u * u * t;
             float b2 = 3 * u * t * t;
             float b3 = t * t * t;
-            // Only x and y are interpolated; z is written as 0 whatever the start or end z was.
             float x = b0 * _start.x + b1 * _control1.x + b2 * _control2.x + b3 * _end.x;
             float y = b0 * _start.y + b1 * _control1.y + b2 * _control2.y + b3 * _end.y;
+            float z = b0 * _start.z + b1 * _control1.z + b2 * _control2.z + b3 * _end.z;
 
             if (_isLocal)
             {
-                _transform.localPosition = new Vector3(x, y, 0f);
+                _transform.localPosition = new Vector3(x, y, z);
             }
             else
             {
-                _transform.position = new Vector3(x, y, 0f);
+                _transform.position = new Vector3(x, y, z);
             }
         }
 

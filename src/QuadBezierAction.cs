@@ -31,6 +31,7 @@ public class QuadBezierAction : BaseAction
     {
         _transform = target.transform;
         _start = _isLocal ? _transform.localPosition : _transform.position;
+        _time = 0f;
     }
 
     public override void Reset()
@@ -84,14 +85,15 @@ public class QuadBezierAction : BaseAction
             float b2 = t * t;
             float x = b0 * _start.x + b1 * _control.x + b2 * _end.x;
             float y = b0 * _start.y + b1 * _control.y + b2 * _end.y;
+            float z = b0 * _start.z + b1 * _control.z + b2 * _end.z;
 
             if (_isLocal)
             {
-                _transform.localPosition = new Vector3(x, y, 0f);
+                _transform.localPosition = new Vector3(x, y, z);
             }
             else
             {
-                _transform.position = new Vector3(x, y, 0f);
+                _transform.position = new Vector3(x, y, z);
             }
         }
 

@@ -37,6 +37,16 @@ public class ActionTests : Play
         jump.Play(go);
         jump.Update(0.25f);
         Assert.Equal(new Vector3(10, 3, 3.5f), go.transform.position);
+
+        foreach (BaseAction curve in new BaseAction[] { QuadBezierAction.BezierTo(new Vector3(1, 1, 1), new Vector3(2, 0, 2), 1),
+            CubicBezierAction.BezierTo(new Vector3(1, 1, 1), new Vector3(2, 1, 1), new Vector3(2, 0, 2), 1) })
+            for (int i = 0; i < 2; i++)
+            {
+                go.transform.position = Vector3.zero;
+                curve.Play(go);
+                curve.Update(1);
+                Assert.Equal(new Vector3(2, 0, 2), go.transform.position);
+            }
     }
 
     [Fact]
