@@ -94,8 +94,8 @@ public class NumberMesh : MeshBehaviour
         var triangles = new int[count * 6];
         var uvs = new Vector2[count * 4];
 
-        float left, bottom, right, top;
-        _pivot.GetVertices(width, maxHeight, out left, out bottom, out right, out top);
+        float left, top, right, bottom;
+        _pivot.GetVertices(width, maxHeight, out left, out top, out right, out bottom);
 
         int v = 0;
         int t = 0;
@@ -106,22 +106,22 @@ public class NumberMesh : MeshBehaviour
         {
             var sprite = atlas.GetDigit(digits[i]);
 
-            float u, vMin, uMax, vMax;
-            sprite.GetUVs(out u, out vMin, out uMax, out vMax);
+            float uMin, vMax, uMax, vMin;
+            sprite.GetUVs(out uMin, out vMax, out uMax, out vMin);
 
-            var uv0 = new Vector2(u, vMax);
-            var uv1 = new Vector2(u, vMin);
-            var uv2 = new Vector2(uMax, vMax);
-            var uv3 = new Vector2(uMax, vMin);
+            var uv0 = new Vector2(uMin, vMin);
+            var uv1 = new Vector2(uMin, vMax);
+            var uv2 = new Vector2(uMax, vMin);
+            var uv3 = new Vector2(uMax, vMax);
 
             end = start + sprite.GetWidth();
 
-            // Corners go top-left, bottom-left, top-right, bottom-right; the two triangles share
+            // Corners go bottom-left, top-left, bottom-right, top-right; the two triangles share
             // the 1-2 diagonal.
-            vertices[v] = new Vector3(start, top, 0);
-            vertices[v + 1] = new Vector3(start, bottom, 0);
-            vertices[v + 2] = new Vector3(end, top, 0);
-            vertices[v + 3] = new Vector3(end, bottom, 0);
+            vertices[v] = new Vector3(start, bottom, 0);
+            vertices[v + 1] = new Vector3(start, top, 0);
+            vertices[v + 2] = new Vector3(end, bottom, 0);
+            vertices[v + 3] = new Vector3(end, top, 0);
 
             triangles[t] = v;
             triangles[t + 1] = v + 1;
