@@ -14,7 +14,7 @@ public static class ArrayHelper
 	/// <summary>
 	/// Shuffles the array in place.
 	/// </summary>
-	public static void Swap(int[] array)
+	public static void Shuffle(int[] array)
 	{
 		for (int i = array.Length - 1; i > 0; --i)
 		{
@@ -23,7 +23,7 @@ public static class ArrayHelper
 			array[i] = array[j];
 			array[j] = tmp;
 		}
-	} // Swap
+	} // Shuffle
 
 	/// <summary>
 	/// A quarter turn anticlockwise: the last column becomes the first row.

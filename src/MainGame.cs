@@ -646,12 +646,12 @@ public class MainGame : SceneBehaviour, IBoardEventListener
 			return;
 		}
 
-		ArrayHelper.Swap(_rowIndices);
+		ArrayHelper.Shuffle(_rowIndices);
 
 		for (int i = 0; i < _rows; i++)
 		{
 			int row = _rowIndices[i];
-			ArrayHelper.Swap(_columnIndices);
+			ArrayHelper.Shuffle(_columnIndices);
 
 			for (int j = 0; j < _columns; j++)
 			{
@@ -1204,12 +1204,12 @@ public class MainGame : SceneBehaviour, IBoardEventListener
 
 		ClearVisitedCells();
 		// Random visit
-		ArrayHelper.Swap(_rowIndices);
+		ArrayHelper.Shuffle(_rowIndices);
 
 		for (int i = 0; i < _rows; i++)
 		{
 			int row = _rowIndices[i];
-			ArrayHelper.Swap(_columnIndices);
+			ArrayHelper.Shuffle(_columnIndices);
 
 			for (int j = 0; j < _columns; j++)
 			{

@@ -275,7 +275,7 @@ public class MatchHelper
 				_cellCounts[_matchCount++] = i + MatchOffset;
 		}
 
-		ArrayHelper.Swap(_cellCounts);
+		ArrayHelper.Shuffle(_cellCounts);
 
 		_matches.Clear();
 		for (int i = 0; i < _matchCount; ++i)
@@ -376,12 +376,12 @@ public class MatchHelper
 
 		int[] rowIndices = ArrayHelper.GetIndices(_rows);
 		int[] columnIndices = ArrayHelper.GetIndices(_columns);
-		ArrayHelper.Swap(rowIndices);
+		ArrayHelper.Shuffle(rowIndices);
 		int tryCount = 0;
 		for (int r1 = 0; r1 < _rows; ++r1)
 		{
 			int r = rowIndices[r1];
-			ArrayHelper.Swap(columnIndices);
+			ArrayHelper.Shuffle(columnIndices);
 			for (int c1 = 0; c1 < _columns; ++c1)
 			{
 				int c = columnIndices[c1];
@@ -415,7 +415,7 @@ public class MatchHelper
 	private void Try(int row, int column, int cellCount, Match match, System.Action callback)
 	{
 		int[] indices = ArrayHelper.GetIndices(MaxAdjacent);
-		ArrayHelper.Swap(indices);
+		ArrayHelper.Shuffle(indices);
 
 		int tryCount = 0;
 		for (int i = 0; i < MaxAdjacent; ++i)
@@ -509,7 +509,7 @@ public class MatchHelper
 
 		int[] indices = ArrayHelper.GetIndices(matchCount);
 
-		ArrayHelper.Swap(indices);
+		ArrayHelper.Shuffle(indices);
 		int index = -1;
 
 		// Groups are colored greedily in random order. Each takes a random color not yet used by a
@@ -528,7 +528,7 @@ public class MatchHelper
 					_isFilled[adjacents[j].Id] = true;
 			}
 
-			ArrayHelper.Swap(_colorIndices);
+			ArrayHelper.Shuffle(_colorIndices);
 			for (index = 0; index < _totalColor; ++index)
 			{
 				if (!_isFilled[_colorIndices[index]])

@@ -152,7 +152,7 @@ public class PartsTests : Play
         Assert.Equal(new[,] { { 4, 1 }, { 5, 2 }, { 6, 3 } }, ArrayHelper.RotateRight(grid));
         Assert.Equal(new[,] { { 4, 5, 6 }, { 1, 2, 3 } }, ArrayHelper.UpsideDown(grid));
         int[] indices = ArrayHelper.GetIndices(10);
-        ArrayHelper.Swap(indices);
+        ArrayHelper.Shuffle(indices);
         Assert.Equal(Enumerable.Range(0, 10), indices.OrderBy(i => i));
     }
 
