@@ -220,10 +220,10 @@ public class Cell : MonoBehaviour
 
                 if (_moveCallback != null)
                 {
-                    var o = _moveCallback;
+                    var callback = _moveCallback;
                     // Cleared before invoking, so the callback can register a new one.
                     _moveCallback = null;
-                    o.Invoke();
+                    callback.Invoke();
                 }
             }
         }

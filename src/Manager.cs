@@ -60,9 +60,7 @@ public class Manager : Singleton<Manager>
 
 	private void RequestBanner()
 	{
-		string adUnitId = null;
-		adUnitId = AndroidBannerAUID;
-		_bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
+		_bannerView = new BannerView(AndroidBannerAUID, AdSize.SmartBanner, AdPosition.Bottom);
 		_bannerView.OnAdLoaded += OnBannerLoaded;
 		_bannerView.OnAdFailedToLoad += OnBannerFailedToLoad;
 		_bannerView.OnAdLeavingApplication += OnBannerLeavingApplication;
@@ -108,13 +106,11 @@ public class Manager : Singleton<Manager>
 
 	private void RequestInterstitial()
 	{
-		string adUnitId = null;
-		adUnitId = AndroidInterstitialAUID;
 		// A new InterstitialAd is built on every request, and the loaded flag stays false until
 		// that new instance reports loaded.
 		_isInterstitialLoaded = false;
 
-		_interstitial = new InterstitialAd(adUnitId);
+		_interstitial = new InterstitialAd(AndroidInterstitialAUID);
 		_interstitial.OnAdLoaded += OnInterstitialLoaded;
 		_interstitial.OnAdFailedToLoad += OnInterstitialFailedToLoad;
 		_interstitial.OnAdClosed += OnInterstitialClosed;
@@ -145,12 +141,9 @@ public class Manager : Singleton<Manager>
 
 	private void RequestRewardBasedVideo()
 	{
-		string adUnitId = null;
-		adUnitId = AndroidRewardedVideoAUID;
-
 		_isRewardBasedVideoLoadFinished = false;
 
-		_rewardBasedVideo.LoadAd(CreateAdRequest(), adUnitId);
+		_rewardBasedVideo.LoadAd(CreateAdRequest(), AndroidRewardedVideoAUID);
 	} // RequestRewardBasedVideo
 
 	private void OnRewardBasedVideoLoaded(object sender, EventArgs args)
@@ -391,18 +384,18 @@ public class Manager : Singleton<Manager>
 		{
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				var textFiledStyle = GUI.skin.label;
+				var labelStyle = GUI.skin.label;
 				var height = 40f;
 				GUI.skin.textField.fixedHeight = height;
-				textFiledStyle.fixedHeight = height;
+				labelStyle.fixedHeight = height;
 				GUI.skin.button.fixedHeight = 60f;
 			}
 			else if (Application.platform == RuntimePlatform.Android)
 			{
-				var textFiledStyle = GUI.skin.label;
+				var labelStyle = GUI.skin.label;
 				var height = 60f;
 				GUI.skin.textField.fixedHeight = height;
-				textFiledStyle.fixedHeight = height;
+				labelStyle.fixedHeight = height;
 				GUI.skin.button.fixedHeight = 100f;
 			}
 

@@ -293,7 +293,7 @@ public class MatchHelper
 
 		// For example, on 8×8 with 60 grouped cells, the ratio is 0.9375. Half of the 4 free
 		// cells, 2 picks, are then marked taken at random before placement.
-		var matchPercent = (float)matchedCount / (float)(_rows * _columns);
+		var matchPercent = (float)matchedCount / (_rows * _columns);
 		if (matchPercent >= 0.9f)
 		{
 			int count = (int)(requiredCount * 0.5f);
